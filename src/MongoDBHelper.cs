@@ -554,6 +554,10 @@ namespace TorneFen.CarUtils
                 // The cursor is lazy and is only run when the caller enumerates it, after the
                 // RequestStart block has ended.
                 doc = collection.FindAs<BsonDocument>(query).SetFields(list);
+                if (sortBy != null)
+                {
+                    doc.SetSortOrder(sortBy);
+                }
             }
             return doc;
         }

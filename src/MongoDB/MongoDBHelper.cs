@@ -364,6 +364,9 @@ namespace TorneFen.CarUtils.MongoDB
             {
                 var collection = database.GetCollection<BsonDocument>(collectionName);
                 cursor = collection.FindAs<BsonDocument>(query).SetFields(fieldsDocument);
+
+                if (sortBy != null)
+                    cursor.SetSortOrder(sortBy);
             }
 
             return cursor;

@@ -85,7 +85,7 @@ namespace TorneFen.CarUtils.Messaging.Sender
             parameter.GenerateInMemory = true;
             // The generated proxy needs these assemblies to compile.
             parameter.ReferencedAssemblies.Add("System.dll");
-            parameter.ReferencedAssemblies.Add("System.XML.dll");
+            parameter.ReferencedAssemblies.Add("System.Xml.dll");
             parameter.ReferencedAssemblies.Add("System.Web.Services.dll");
             parameter.ReferencedAssemblies.Add("System.Data.dll");
 
