@@ -69,7 +69,7 @@ namespace MongoDB.Driver
             Name = name;
         }
 
-        public string Name { get; private set; }
+        internal string Name { get; private set; }
 
         public MongoCollection<TDefaultDocument> GetCollection<TDefaultDocument>(string collectionName)
         {

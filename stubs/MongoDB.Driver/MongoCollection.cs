@@ -12,15 +12,14 @@ namespace MongoDB.Driver
     {
         private readonly MongoDatabase _database;
         private readonly List<BsonDocument> _documents;
+        private readonly string _name;
 
         internal MongoCollection(MongoDatabase database, string name, List<BsonDocument> documents)
         {
             _database = database;
             _documents = documents;
-            Name = name;
+            _name = name;
         }
-
-        public string Name { get; private set; }
 
         public WriteConcernResult Insert<TNominalType>(TNominalType document)
         {
@@ -124,7 +123,7 @@ namespace MongoDB.Driver
 
         private string FullName
         {
-            get { return _database.Name + "." + Name; }
+            get { return _database.Name + "." + _name; }
         }
 
         private static string IndexName(string[] keyNames)
