@@ -2,6 +2,7 @@
 // callers: databases live in memory for the life of the process, shared by every MongoClient with
 // the same connection string. MongoDB.Bson does the BSON work. See README.md.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using MongoDB.Bson;
 
@@ -9,7 +10,7 @@ namespace MongoDB.Driver
 {
     public class MongoClient
     {
-        private static readonly Dictionary<string, MongoServer> Servers = new Dictionary<string, MongoServer>();
+        private static readonly ConcurrentDictionary<string, MongoServer> Servers = new ConcurrentDictionary<string, MongoServer>();
         private readonly string _connectionString;
 
         public MongoClient(string connectionString)
@@ -19,29 +20,17 @@ namespace MongoDB.Driver
 
         public MongoServer GetServer()
         {
-            lock (Servers)
-            {
-                MongoServer server;
-                if (!Servers.TryGetValue(_connectionString, out server))
-                    Servers[_connectionString] = server = new MongoServer();
-                return server;
-            }
+            return Servers.GetOrAdd(_connectionString, connectionString => new MongoServer());
         }
     }
 
     public class MongoServer
     {
-        private readonly Dictionary<string, MongoDatabase> _databases = new Dictionary<string, MongoDatabase>();
+        private readonly ConcurrentDictionary<string, MongoDatabase> _databases = new ConcurrentDictionary<string, MongoDatabase>();
 
         public MongoDatabase GetDatabase(string databaseName)
         {
-            lock (_databases)
-            {
-                MongoDatabase database;
-                if (!_databases.TryGetValue(databaseName, out database))
-                    _databases[databaseName] = database = new MongoDatabase(databaseName);
-                return database;
-            }
+            return _databases.GetOrAdd(databaseName, name => new MongoDatabase(name));
         }
 
         /// <summary>
@@ -62,7 +51,10 @@ namespace MongoDB.Driver
 
     public class MongoDatabase
     {
-        private readonly Dictionary<string, List<BsonDocument>> _collections = new Dictionary<string, List<BsonDocument>>();
+        /// <summary>
+        /// Each collection's documents in insertion order; callers lock the list while they use it.
+        /// </summary>
+        private readonly ConcurrentDictionary<string, List<BsonDocument>> _collections = new ConcurrentDictionary<string, List<BsonDocument>>();
 
         internal MongoDatabase(string name)
         {
@@ -73,21 +65,8 @@ namespace MongoDB.Driver
 
         public MongoCollection<TDefaultDocument> GetCollection<TDefaultDocument>(string collectionName)
         {
-            return new MongoCollection<TDefaultDocument>(this, collectionName, GetDocuments(collectionName));
-        }
-
-        /// <summary>
-        /// A collection's documents in insertion order; callers lock the list while they use it.
-        /// </summary>
-        internal List<BsonDocument> GetDocuments(string collectionName)
-        {
-            lock (_collections)
-            {
-                List<BsonDocument> documents;
-                if (!_collections.TryGetValue(collectionName, out documents))
-                    _collections[collectionName] = documents = new List<BsonDocument>();
-                return documents;
-            }
+            var documents = _collections.GetOrAdd(collectionName, name => new List<BsonDocument>());
+            return new MongoCollection<TDefaultDocument>(this, collectionName, documents);
         }
     }
 }
