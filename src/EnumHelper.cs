@@ -15,9 +15,7 @@ namespace TorneFen.CarUtils
         /// <returns></returns>
         public static bool TryParse<TEnum>(string value, out TEnum result) where TEnum : struct
         {
-            // Case-sensitive by default: passes false, so names must match exactly despite the
-            // summary above saying case is ignored.
-            return TryParse(value, false, out result);
+            return TryParse(value, true, out result);
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ namespace TorneFen.CarUtils.Tests
             Assert.Equal("haohuaxingche", CarLevelDefine.GetLevelSpellByName("豪华型车"));
             Assert.Equal(4, CarLevelDefine.GetLevelIdByName("中大型车"));
             Assert.Equal(7, CarLevelDefine.GetLevelIdByName("MPV"));
+            Assert.Equal(7, CarLevelDefine.GetLevelIdByName("mpv"));
             Assert.Equal(425, CarLevelDefine.GetLevelClassIdById(7));
             Assert.Equal(5, CarLevelDefine.GetLevalIdByClassId(340));
             Assert.Equal("SUV越野车", CarLevelDefine.GetLevelDiscName("SUV"));
@@ -29,7 +30,6 @@ namespace TorneFen.CarUtils.Tests
             Assert.Equal("", CarLevelDefine.GetSelectCarLevelNameById(18));
             Assert.Equal("", CarLevelDefine.GetLevelSpellByName("飞机"));
             Assert.Equal(0, CarLevelDefine.GetLevelIdByName(" "));
-            Assert.Equal(0, CarLevelDefine.GetLevelIdByName("mpv"));
             Assert.Equal(0, CarLevelDefine.GetLevelClassIdById(19));
             Assert.Equal(0, CarLevelDefine.GetLevalIdByClassId(1));
         }

@@ -18,9 +18,9 @@ namespace TorneFen.CarUtils.Tests
             Color color;
             Assert.True(EnumHelper.TryParse("2", out color));
             Assert.Equal(Color.Green, color);
-            Assert.False(EnumHelper.TryParse("red", out color));
-            Assert.True(EnumHelper.TryParse("red", true, out color));
+            Assert.True(EnumHelper.TryParse("red", out color));
             Assert.Equal(Color.Red, color);
+            Assert.False(EnumHelper.TryParse("red", false, out color));
         }
 
         [Fact]
