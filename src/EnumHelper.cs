@@ -76,7 +76,7 @@ namespace TorneFen.CarUtils
 
             // Rejects undefined numbers, so "99" fails even though Enum.Parse alone would accept
             // it; combined flag values like "3" fail unless 3 is itself a member.
-            if (Enum.IsDefined(enumType, defineValue))
+            if (Enum.GetName(enumType, defineValue) != null)
             {
                 result = (TEnum)Enum.Parse(enumType, value);
                 return true;

@@ -130,7 +130,10 @@ namespace TorneFen.CarUtils.Tests
 
             Assert.Equal("捷达", TorneFen.CarUtils.MongoDBHelper.GetOne<Car>(Connection, _database, "car", car.Id.ToString()).Name);
             Assert.Equal(8, TorneFen.CarUtils.MongoDBHelper.GetAll<Car>(Connection, _database, "car", 1, Query.EQ("City", "cc")).Single().Price);
-            Assert.Equal(1, TorneFen.CarUtils.MongoDBHelper.DeleteAll(Connection, _database, "car").DocumentsAffected);
+            TorneFen.CarUtils.MongoDBHelper.InsertOne(Connection, _database, "car", new Car { Name = "桑塔纳", City = "cc", Price = 7 });
+            var cursor = TorneFen.CarUtils.MongoDBHelper.GetFields(Connection, _database, "car", Query.EQ("City", "cc"), new[] { "Name" }, new SortByDocument("Price", 1));
+            Assert.Equal(new[] { "桑塔纳", "捷达" }, cursor.Select(document => document["Name"].AsString));
+            Assert.Equal(2, TorneFen.CarUtils.MongoDBHelper.DeleteAll(Connection, _database, "car").DocumentsAffected);
         }
 #pragma warning restore 618
     }

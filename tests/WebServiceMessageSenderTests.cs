@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Net;
 using TorneFen.CarUtils.Messaging;
 using Xunit;
 
@@ -18,6 +21,13 @@ namespace TorneFen.CarUtils.Tests
                 Assert.Equal(new[] { "<a>1</a>", "二" }, service.Received);
                 Assert.Same(sender, MessageSenderFactory.CreateWebServiceMessageSender(url + "?wsdl", "MessageService", "Receive"));
                 Assert.False(MessageSenderFactory.CreateWebServiceMessageSender(url + "?wsdl", "MessageService", "Missing").Send("x"));
+
+                // A service named System gives a proxy that does not compile: nothing can be sent.
+                var wsdl = Path.GetTempFileName();
+                File.WriteAllText(wsdl, new WebClient().DownloadString(url + "?wsdl").Replace("service name=\"MessageService\"", "service name=\"System\""));
+                Assert.False(MessageSenderFactory.CreateWebServiceMessageSender(new Uri(wsdl).AbsoluteUri, "System", "Receive").Send("x"));
+                Assert.Equal(2, service.Received.Count);
+                File.Delete(wsdl);
             }
         }
     }

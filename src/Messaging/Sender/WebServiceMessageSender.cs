@@ -43,11 +43,13 @@ namespace TorneFen.CarUtils.Messaging.Sender
         {
             #region 从网络上读取WebService结构
 
-            WebClient client = new WebClient();
+            ServiceDescription description;
 
-            Stream stream = client.OpenRead(wsdlUrl);
-
-            ServiceDescription description = ServiceDescription.Read(stream);
+            using (WebClient client = new WebClient())
+            using (Stream stream = client.OpenRead(wsdlUrl))
+            {
+                description = ServiceDescription.Read(stream);
+            }
 
             #endregion
 
@@ -97,8 +99,8 @@ namespace TorneFen.CarUtils.Messaging.Sender
             Action<string> method;
             if (result.Errors.HasErrors)
             {
-                // When compilation reports errors, the delegate does nothing at all.
-                method = message => { };
+                // When compilation reports errors, the delegate throws, so every Send returns false.
+                method = message => { throw new InvalidOperationException("The web service proxy did not compile."); };
             }
             else
             {
