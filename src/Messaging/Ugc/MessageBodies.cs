@@ -26,13 +26,13 @@ namespace TorneFen.CarUtils.Messaging.Ugc
         /// Types that fail IsBodyType are skipped instead of rejected. Registering an assembly
         /// twice adds its types twice.
         /// </summary>
-        public static void Register(this MessageBodyTypeCollection bodyTypes, params Assembly[] messgeBodyAssemblies)
+        public static void Register(this MessageBodyTypeCollection bodyTypes, params Assembly[] messageBodyAssemblies)
         {
-            foreach (var assemlby in messgeBodyAssemblies)
+            foreach (var assembly in messageBodyAssemblies)
             {
                 // GetTypes throws ReflectionTypeLoadException if any type in the assembly cannot
                 // load.
-                var assemblyTypes = assemlby.GetTypes().Where(bodyTypes.IsBodyType);
+                var assemblyTypes = assembly.GetTypes().Where(bodyTypes.IsBodyType);
 
                 foreach (var assemblyType in assemblyTypes)
                 {
