@@ -77,7 +77,7 @@ namespace TorneFen.CarUtils.Messaging.Sender
             codeUnit.Namespaces.Add(codeNamespace);
 
             // Import warnings are not checked; only compile errors below change the outcome.
-            ServiceDescriptionImportWarnings warning = importer.Import(codeNamespace, codeUnit);
+            importer.Import(codeNamespace, codeUnit);
 
             CodeDomProvider provider = CodeDomProvider.CreateProvider("CSharp");
 
@@ -106,12 +106,12 @@ namespace TorneFen.CarUtils.Messaging.Sender
             {
                 Assembly assembly = result.CompiledAssembly; //获取编译后的程序集
                 //获取程序集全称
-                Type webserviceFactory = assembly.GetType(string.Format("{0}{1}{2}", nameSpace, string.IsNullOrEmpty(nameSpace) ? "" : ".", className));
-                object webserviceObject = Activator.CreateInstance(webserviceFactory); //通过反射实例化WebService类
+                Type webserviceType = assembly.GetType(string.Format("{0}{1}{2}", nameSpace, string.IsNullOrEmpty(nameSpace) ? "" : ".", className));
+                object webserviceObject = Activator.CreateInstance(webserviceType); //通过反射实例化WebService类
                 // The method must take a single string argument. A missing method name gives null
                 // here and fails on the first send.
-                var server = webserviceFactory.GetMethod(methodName);
-                method = message => server.Invoke(webserviceObject, new[] { message });
+                var webMethod = webserviceType.GetMethod(methodName);
+                method = message => webMethod.Invoke(webserviceObject, new[] { message });
             }
 
             return method;
