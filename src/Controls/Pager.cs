@@ -215,8 +215,8 @@ namespace TorneFen.CarUtils.Controls
             string result = string.Empty;
             Uri uri = GetRawUri();
             string path = uri.AbsolutePath;
-            string querystr = HttpContext.Current.Request.RawUrl;
-            string queryStr = querystr.IndexOf("?") != -1 ? querystr.Substring(querystr.IndexOf("?")) : "";
+            string rawUrl = HttpContext.Current.Request.RawUrl;
+            string queryStr = rawUrl.IndexOf("?") != -1 ? rawUrl.Substring(rawUrl.IndexOf("?")) : "";
             if (!string.IsNullOrEmpty(queryStr))
             {
                 NameValueCollection col = HttpUtility.ParseQueryString(queryStr);
@@ -236,7 +236,7 @@ namespace TorneFen.CarUtils.Controls
             {
                 result = path + "?";  
             }
-            return result.ToString();
+            return result;
         }
 
         /// <summary>
