@@ -534,14 +534,14 @@ namespace TorneFen.CarUtils
 
         public static MongoCursor<BsonDocument> GetFields(string connectionString, string dataBase, string collectionName, IMongoQuery query, string[] fields, IMongoSortBy sortBy = null)
         {
-            MongoCursor<BsonDocument> doc = null;
-            var list = new FieldsDocument();
+            MongoCursor<BsonDocument> cursor = null;
+            var fieldsDocument = new FieldsDocument();
             // fields must not be null; a null array throws here before any database access.
             if (fields.Length > 0)
             {
                 foreach (var field in fields)
                 {
-                    list.Add( field, 1);
+                    fieldsDocument.Add( field, 1);
                 }
             }
 
@@ -553,13 +553,13 @@ namespace TorneFen.CarUtils
                 MongoCollection<BsonDocument> collection = database.GetCollection<BsonDocument>(collectionName);
                 // The cursor is lazy and is only run when the caller enumerates it, after the
                 // RequestStart block has ended.
-                doc = collection.FindAs<BsonDocument>(query).SetFields(list);
+                cursor = collection.FindAs<BsonDocument>(query).SetFields(fieldsDocument);
                 if (sortBy != null)
                 {
-                    doc.SetSortOrder(sortBy);
+                    cursor.SetSortOrder(sortBy);
                 }
             }
-            return doc;
+            return cursor;
         }
 
         #endregion Util SP
