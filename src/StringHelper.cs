@@ -26,7 +26,6 @@ namespace TorneFen.CarUtils
                     strResult.Append("\\u" + array[1].ToString("X2") + array[0].ToString("X2"));
                 }
                 returnVal = strResult.ToString();
-                strResult.Remove(0, strResult.Length);
             }
             return returnVal;
         }
